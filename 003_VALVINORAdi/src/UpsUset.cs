@@ -14,7 +14,7 @@ namespace VALVINOR.Adi
         {
             bool bUps = false;
             // The call can succeed and still report no UPS, so both results must be checked.
-            if (!NativeMethods.AdiGetHardwareValue(HardwareValue.UPS_Exist, ref bUps) || !bUps)
+            if (!NativeMethods.AdiGetHardwareValue(HardwareValue.UpsExists, ref bUps) || !bUps)
             {
                 Console.WriteLine("UPS does not exist");
                 return 1;
@@ -23,7 +23,7 @@ namespace VALVINOR.Adi
             short low_batt_shutdown = 0;
             if (!NativeMethods.AdiGetHardwareValue(HardwareValue.UPS_Low_Battery_Shutdown, ref low_batt_shutdown))
             {
-                Console.WriteLine("ERROR: can't get low battery shutdown time (error {0}", NativeMethods.AdiGetLastError());
+                Console.WriteLine("ERROR: can't get low battery shutdown time (error {0})", NativeMethods.AdiGetLastError());
                 return 1;
             }
             Console.WriteLine("Low battery shutdown time: {0} sec", low_batt_shutdown);
@@ -39,7 +39,7 @@ namespace VALVINOR.Adi
 
             if (!NativeMethods.AdiSetHardwareValue(HardwareValue.UPS_Low_Battery_Shutdown, low_batt_shutdown))
             {
-                Console.WriteLine("ERROR: can't set low battery shutdown time (error {0}", NativeMethods.AdiGetLastError());
+                Console.WriteLine("ERROR: can't set low battery shutdown time (error {0})", NativeMethods.AdiGetLastError());
                 return 1;
             }
 
