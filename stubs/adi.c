@@ -33,6 +33,7 @@ enum { NO_UPS = 1, NO_PANEL = 2, NO_PANEL_SELECTED = 3, NO_MODULE = 4, UNKNOWN_V
 enum { CMOS_BATTERY_STATE = 1, UPS_EXISTS = 2, UPS_LOW_BATTERY_SHUTDOWN = 3 };
 enum { KEY_CFG_VALID = 1 };
 enum { LIGHTNING_READY = 1 };
+enum { ALL_CATEGORIES = 0 };
 
 static int last_error;
 static int selected_panel = -1;
@@ -186,8 +187,11 @@ int AdiIsPanelLocked(int *locked)
 
 int AdiLockPanel(int locked, int mode)
 {
-    (void)mode;
-    return panel_selected() && set(&panel_locked, locked != 0);
+    if (!panel_selected())
+        return 0;
+    if (mode != ALL_CATEGORIES)
+        return fail(UNKNOWN_VALUE);
+    return set(&panel_locked, locked != 0);
 }
 
 int AdiGetKeyCfgValue(int value, int *state)
