@@ -26,6 +26,11 @@ static const struct { const char *name; long *value; } values[] = { VALUES(ENTRY
 /* pressed keys 0 to 127: key n is bit n % 8 of byte n / 8 */
 static unsigned char pressed[16];
 
+static int is_pressed(int key)
+{
+    return (pressed[key / 8] >> (key % 8)) & 1;
+}
+
 /* the error codes, one for each cause */
 enum { NO_UPS = 1, NO_PANEL = 2, NO_PANEL_SELECTED = 3, NO_MODULE = 4, UNKNOWN_VALUE = 5 };
 
@@ -77,7 +82,7 @@ static int save(void)
     for (size_t i = 0; i < COUNT; i++)
         fprintf(file, "%s %ld\n", values[i].name, *values[i].value);
     for (int key = 0; key < 128; key++)
-        if (pressed[key / 8] & (1 << (key % 8)))
+        if (is_pressed(key))
             fprintf(file, "pressed %d\n", key);
     fclose(file);
     return 1;
@@ -260,7 +265,7 @@ int AdiGetKey(unsigned char key, int *state)
         return 0;
     if (key >= 128)
         return fail(UNKNOWN_VALUE);
-    *state = (pressed[key / 8] >> (key % 8)) & 1;
+    *state = is_pressed(key);
     return 1;
 }
 
