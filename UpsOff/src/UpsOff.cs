@@ -16,12 +16,12 @@ namespace VALVINOR.Adi
                 return 1;
             }
 
-            const int confirmedTime = 10;
-            const int delayTime = 1200;
+            const int minDelay = 10;
+            const int maxDelay = 1200;
             Console.WriteLine("Enter delay time in seconds (10 to 1200): ");
             int time;
             // Bounds are inclusive; empty input or end of input fails parsing.
-            if (!Int32.TryParse(Console.ReadLine(), out time) || time < confirmedTime || time > delayTime)
+            if (!Int32.TryParse(Console.ReadLine(), out time) || time < minDelay || time > maxDelay)
             {
                 Console.WriteLine("ERROR: invalid value");
                 return 1;
