@@ -1,5 +1,4 @@
 using System;
-using VALVINOR.Adi;
 using VALVINOR.Adi.Interop;
 
 namespace Keys
